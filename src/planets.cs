@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class Planets: MonoBehaviour
+{
+    /// <summary>
+    /// 0-based sprite indices of the planets on screen, refreshed every two seconds and saved every
+    /// ten.
+    /// </summary>
+    [SerializeField]
+    public int[] planets;
+
+    void Start ()
+    {   
+        loadPlanets();
+        InvokeRepeating("updatePlanets", 2, 2);
+        InvokeRepeating("savePlanets", 10, 10);
+    }
+
+    private void loadPlanets()
+    {
+        planetsData tempPlanetData = SaveSystem.LoadPlanets();
+        if (tempPlanetData != null) {
+            planets = tempPlanetData.planetsIndex;
+            GameObject spawnerObj = GameObject.Find("PlanetSpawner");
+            PlanetSpawner spawner = spawnerObj.GetComponent<PlanetSpawner>();
+            // Saved indices are 0-based while spawnSpecificPlanet takes 1-based numbers, hence the
+            // +1.
+            foreach (int item in planets)
+            {
+                spawner.spawnSpecificPlanet(item+1);
+            }
+        }
+    }
+
+    private void updatePlanets()
+    {
+        Debug.Log("test");
+        int count = 0;
+        var tagObjects = GameObject.FindGameObjectsWithTag("Planet");
+        Planet tempPlanet;
+        // Sized to the tagged count so removed planets drop out of the next save.
+        int[] tempIndex = new int[tagObjects.Length];
+        foreach (var tagObject  in tagObjects)
+        {
+            tempPlanet = tagObject.GetComponent<Planet>();
+            tempIndex[count] = tempPlanet.currentSpriteIndex;
+            count++;
+        }
+        planets = tempIndex;
+    }
+
+    private void savePlanets()
+    {
+        SaveSystem.SavePlanets(this);
+    }
+}
