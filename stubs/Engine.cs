@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public class Repeat
+        internal class Repeat
         {
             public MonoBehaviour behaviour;
             public string method;
@@ -23,7 +23,7 @@ namespace UnityEngine
         private static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
         private static HashSet<(SpriteRenderer, SpriteRenderer)> touching = new HashSet<(SpriteRenderer, SpriteRenderer)>();
         /// <summary>Seconds since the scene was loaded.</summary>
-        public static double time;
+        internal static double time;
 
         /// <summary>Empties the scene for a new one.</summary>
         public static void Reset()
