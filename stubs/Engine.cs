@@ -36,7 +36,7 @@ namespace UnityEngine
             time = 0;
         }
 
-        public static bool IsUnder(Transform child, Transform ancestor) => child != null && (child == ancestor || IsUnder(child.parent, ancestor));
+        internal static bool IsUnder(Transform child, Transform ancestor) => child != null && (child == ancestor || IsUnder(child.parent, ancestor));
 
         /// <summary>The components of type T on active game objects.</summary>
         public static List<T> Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();

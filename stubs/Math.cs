@@ -17,7 +17,7 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 
-        /// <summary>True when the two points lie closer than 1e-5 apart.</summary>
+        /// <summary>True when the points lie within 1e-5 of each other in the plane and in depth.</summary>
         public static bool operator ==(Vector3 a, Vector3 b) => ((Vector2)(a - b)).magnitude < 1e-5f && Math.Abs(a.z - b.z) < 1e-5f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
     }
