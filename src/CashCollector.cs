@@ -30,7 +30,13 @@ public class CashCollector : MonoBehaviour
 
     public void loadMoney()
     {   
-        gameData Data = SaveSystem.LoadMoney();
+        gameData Data = null;
+        // An unreadable save file is logged and the balance keeps its default, so the timers still start.
+        try {
+            Data = SaveSystem.LoadMoney();
+        } catch (System.Runtime.Serialization.SerializationException e) {
+            Debug.Log(e.Message);
+        }
         if (Data != null) {
             moneyInBank = Data.moneyInBank;
         }

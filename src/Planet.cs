@@ -107,8 +107,9 @@ public class Planet : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D collision)
     {
-        // Only the dragged planet acts, so of two colliding planets just one absorbs the other.
-        if (beingDragged && collision.gameObject.GetComponent<SpriteRenderer>().sprite == GetComponent<SpriteRenderer>().sprite)
+        // Only the dragged planet acts, so of two colliding planets just one absorbs the other; a planet
+        // on the last sprite has no next one and merges no more.
+        if (beingDragged && currentSpriteIndex + 1 < sprites.Count && collision.gameObject.GetComponent<SpriteRenderer>().sprite == GetComponent<SpriteRenderer>().sprite)
         {   
             Planet otherPlanet = collision.gameObject.GetComponent<Planet>();
             otherPlanet.Merge(collision.gameObject);

@@ -68,14 +68,12 @@ public class PlanetSpawner : MonoBehaviour
     {
         Camera camera = Camera.main;
         float xPos;
-        // The minimums are viewport values while the maximums are world values, and both feed the
-        // same Random.Range.
-        float xPosMin = camera.WorldToViewportPoint(new Vector3(0,0)).x + 0.4f + size;
+        float xPosMin = camera.ViewportToWorldPoint(new Vector3(0,0)).x + 0.4f + size;
 
         xPos = xPosMin;
 
         float yPos;
-        float yPosMin = camera.WorldToViewportPoint(new Vector3(0,0)).y + 0.4f + size;
+        float yPosMin = camera.ViewportToWorldPoint(new Vector3(0,0)).y + 0.4f + size;
         
         yPos = yPosMin;
 

@@ -41,7 +41,7 @@ public static class SaveSystem
         if (File.Exists(path)) {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new SaveDataBinder();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             // A file holding the wrong allowed type yields null through the as cast instead of
             // throwing.
@@ -71,7 +71,7 @@ public static class SaveSystem
         if (File.Exists(path)) {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new SaveDataBinder();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             // Same rules as LoadMoney: allowed types only, and null when the file is missing.
             planetsData data = formatter.Deserialize(stream) as planetsData;

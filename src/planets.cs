@@ -18,7 +18,13 @@ public class Planets: MonoBehaviour
 
     private void loadPlanets()
     {
-        planetsData tempPlanetData = SaveSystem.LoadPlanets();
+        planetsData tempPlanetData = null;
+        // As in CashCollector: an unreadable save file is logged, and the timers still start.
+        try {
+            tempPlanetData = SaveSystem.LoadPlanets();
+        } catch (System.Runtime.Serialization.SerializationException e) {
+            Debug.Log(e.Message);
+        }
         if (tempPlanetData != null) {
             planets = tempPlanetData.planetsIndex;
             GameObject spawnerObj = GameObject.Find("PlanetSpawner");

@@ -55,6 +55,8 @@ public class GameTests
         Assert.Contains("planet 1: planet1, earns 1", game.Run("space"));
         for (int i = 0; i < 20; i++)
             game.Run("space");
+        Assert.Contains(Game.Planets(), p => p.transform.position.x < 0);
+        Assert.Contains(Game.Planets(), p => p.transform.position.y < 0);
         game.Run("wait 4");
         Assert.Equal(15, Game.Planets().Length);
     }
@@ -95,14 +97,15 @@ public class GameTests
         Assert.InRange(Shift(planet, drop).magnitude, 0.01f, 0.3f * 0.5f + 1e-4f);
     }
 
-    /// <summary>Two planets three units apart, the second with the given sprite number; the first is dragged onto it.</summary>
-    private void DragOntoPlanet(int spriteNumber)
+    /// <summary>Two planets three units apart with the given sprite numbers; the first is dragged onto the second.</summary>
+    private void DragOntoPlanet(int draggedSpriteNumber, int spriteNumber)
     {
         game.Run("space");
         game.Run("space");
         game.Run("wait 0.1");
         Game.Planets()[0].transform.position = new Vector3(-2, -3);
         Game.Planets()[1].transform.position = new Vector3(1, -3);
+        Planets()[0].changeSpriteTo(draggedSpriteNumber);
         Planets()[1].changeSpriteTo(spriteNumber);
         game.Run("drag 1 2");
     }
@@ -110,17 +113,20 @@ public class GameTests
     [Fact]
     public void DraggingOntoTheSameSpriteMergesAndOntoAnotherDoesNot()
     {
-        DragOntoPlanet(1);
+        DragOntoPlanet(1, 1);
         var merged = Assert.Single(Planets());
         Assert.Equal(1, merged.currentSpriteIndex);
         Assert.Same(game.planetSprites[1], merged.GetComponent<SpriteRenderer>().sprite);
         Assert.Equal(2, merged.getEarnings());
         Assert.Equal(0.48725f, merged.transform.localScale.x, 5);
 
-        game = new Game();
-        DragOntoPlanet(2);
-        Assert.Equal(2, Planets().Length);
-        Assert.All(Planets(), p => Assert.Equal(1, p.getEarnings()));
+        foreach (var (dragged, other) in new[] { (1, 2), (4, 4) })
+        {
+            game = new Game();
+            DragOntoPlanet(dragged, other);
+            Assert.Equal(2, Planets().Length);
+            Assert.All(Planets(), p => Assert.Equal(1, p.getEarnings()));
+        }
     }
 
     [Fact]
@@ -149,6 +155,16 @@ public class GameTests
         Assert.Equal(money, Cash.moneyInBank);
         Assert.Equal(new[] { 2, 0, 0 }, Planets().Select(p => p.currentSpriteIndex));
         Assert.Equal(new[] { 6.0, 2, 2 }, Planets().Select(p => p.getEarnings()));
+
+        foreach (var name in new[] { "money.bin", "planets.bin" })
+        {
+            var file = Path.Combine(Application.persistentDataPath, name);
+            File.WriteAllBytes(file, File.ReadAllBytes(file)[..40]);
+        }
+        game = new Game();
+        game.Run("wait 10.1");
+        Assert.Equal(Cash.moneyInBank, SaveSystem.LoadMoney().moneyInBank);
+        Assert.NotNull(SaveSystem.LoadPlanets());
     }
 
     [Fact]
