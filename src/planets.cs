@@ -3,8 +3,8 @@ using UnityEngine;
 public class Planets: MonoBehaviour
 {
     /// <summary>
-    /// 0-based sprite indices of the planets on screen, refreshed every two seconds and saved every
-    /// ten.
+    /// 0-based sprite indices of its child planets, hidden ones included, refreshed every two seconds
+    /// and saved every ten.
     /// </summary>
     [SerializeField]
     public int[] planets;
@@ -42,9 +42,9 @@ public class Planets: MonoBehaviour
     {
         Debug.Log("test");
         int count = 0;
-        var tagObjects = GameObject.FindGameObjectsWithTag("Planet");
+        var tagObjects = GetComponentsInChildren<Planet>(true);
         Planet tempPlanet;
-        // Sized to the tagged count so removed planets drop out of the next save.
+        // Sized to the planet count so removed planets drop out of the next save.
         int[] tempIndex = new int[tagObjects.Length];
         foreach (var tagObject  in tagObjects)
         {

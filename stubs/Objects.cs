@@ -99,6 +99,10 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
+
+        /// <summary>The components of type T on this object and all below it; inactive ones only when asked.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
+            Engine.objects.Where(o => Engine.IsUnder(o.transform, transform) && (includeInactive || o.activeInHierarchy)).SelectMany(o => o.components.OfType<T>()).ToArray();
     }
 
     public class MonoBehaviour : Component

@@ -164,7 +164,9 @@ public class GameTests
         game = new Game();
         game.Run("wait 10.1");
         Assert.Equal(Cash.moneyInBank, SaveSystem.LoadMoney().moneyInBank);
-        Assert.NotNull(SaveSystem.LoadPlanets());
+        game.Run("open shop");
+        game.Run("wait 10");
+        Assert.Equal(GameObject.Find("Planets").transform.Cast<Transform>().Count(), SaveSystem.LoadPlanets().planetsIndex.Length);
     }
 
     [Fact]
