@@ -191,12 +191,6 @@ namespace UnityEngine
             return new Vector3((point.x - eye.x) * pixelsPerUnit + pixelWidth / 2f, (point.y - eye.y) * pixelsPerUnit + pixelHeight / 2f, point.z - eye.z);
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 point)
-        {
-            var screen = WorldToScreenPoint(point);
-            return new Vector3(screen.x / pixelWidth, screen.y / pixelHeight, screen.z);
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 point) => ScreenToWorldPoint(new Vector3(point.x * pixelWidth, point.y * pixelHeight, point.z));
     }
 
