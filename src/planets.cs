@@ -42,14 +42,12 @@ public class Planets: MonoBehaviour
     {
         Debug.Log("test");
         int count = 0;
-        var tagObjects = GetComponentsInChildren<Planet>(true);
-        Planet tempPlanet;
+        var childPlanets = GetComponentsInChildren<Planet>(true);
         // Sized to the planet count so removed planets drop out of the next save.
-        int[] tempIndex = new int[tagObjects.Length];
-        foreach (var tagObject  in tagObjects)
+        int[] tempIndex = new int[childPlanets.Length];
+        foreach (var planet in childPlanets)
         {
-            tempPlanet = tagObject.GetComponent<Planet>();
-            tempIndex[count] = tempPlanet.currentSpriteIndex;
+            tempIndex[count] = planet.currentSpriteIndex;
             count++;
         }
         planets = tempIndex;
