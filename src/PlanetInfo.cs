@@ -22,6 +22,6 @@ public class PlanetInfo : MonoBehaviour
     void Start()
     {   
         info.text = planetDescription;
-        infoImage.GetComponent<Image>().sprite = planetImage;
+        infoImage.sprite = planetImage;
     }
 }

@@ -44,8 +44,8 @@ public class planetShop : MonoBehaviour
             price.text = "\n$" + planetPrice;
         else
             price.text = "$" + planetPrice;
-        planet.GetComponent<Image>().sprite = planetImage;
-        bar.GetComponent<Image>().sprite = sizeBar;
-        bar2.GetComponent<Image>().sprite = earningsBar;
+        planet.sprite = planetImage;
+        bar.sprite = sizeBar;
+        bar2.sprite = earningsBar;
     }
 }
