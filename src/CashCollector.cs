@@ -23,8 +23,8 @@ public class CashCollector : MonoBehaviour
     void Start()
     {   
         loadMoney();
-        InvokeRepeating("updateCash", 1, 1);
-        InvokeRepeating("updateEarnings", 1, 1);
+        InvokeRepeating("updateCash", updateRate, updateRate);
+        InvokeRepeating("updateEarnings", updateRate, updateRate);
         InvokeRepeating("saveCash", 10, 10);
     }
 
