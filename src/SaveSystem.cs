@@ -46,7 +46,6 @@ public static class SaveSystem
             // A file holding the wrong allowed type yields null through the as cast instead of
             // throwing.
             gameData data = formatter.Deserialize(stream) as gameData;
-            stream.Close();
             return data;
         }
         Debug.Log("Save file not found in " + path);
@@ -75,7 +74,6 @@ public static class SaveSystem
 
             // Same rules as LoadMoney: allowed types only, and null when the file is missing.
             planetsData data = formatter.Deserialize(stream) as planetsData;
-            stream.Close();
             return data;
         }
         Debug.Log("Save file not found in " + path);
