@@ -36,8 +36,7 @@ public class PlanetSpawner : MonoBehaviour
         if (planetCount >= 16) {
             return;
         }
-        Vector3 temPos = spawnPosition(planetSize);
-        GameObject newPlanet = Instantiate(PlanetPrefab, temPos ,Quaternion.identity);
+        GameObject newPlanet = Instantiate(PlanetPrefab, spawnPosition(planetSize) ,Quaternion.identity);
         newPlanet.transform.parent = PlanetParent.transform;
     }
 
@@ -51,10 +50,9 @@ public class PlanetSpawner : MonoBehaviour
         }
         // Size and income grow with the number: planet 5 gets size 0.15 and earns 10 per second.
         float planetSize = 0.1f + (0.01f * planetNum);
-        double earnings = (2 * planetNum);
+        double earnings = 2 * planetNum;
 
-        Vector3 temPos = spawnPosition(planetSize);
-        GameObject newPlanet = Instantiate(PlanetPrefab, temPos ,Quaternion.identity);
+        GameObject newPlanet = Instantiate(PlanetPrefab, spawnPosition(planetSize) ,Quaternion.identity);
         Planet planetClass = newPlanet.GetComponent<Planet>();
         GameObject mainParent = GameObject.Find("Planets");
         Debug.Log(mainParent.name);
@@ -67,21 +65,13 @@ public class PlanetSpawner : MonoBehaviour
     private Vector3 spawnPosition(float size)
     {
         Camera camera = Camera.main;
-        float xPos;
         float xPosMin = camera.ViewportToWorldPoint(new Vector3(0,0)).x + 0.4f + size;
-
-        xPos = xPosMin;
-
-        float yPos;
         float yPosMin = camera.ViewportToWorldPoint(new Vector3(0,0)).y + 0.4f + size;
-        
-        yPos = yPosMin;
-
         float xPosMax = camera.ViewportToWorldPoint(new Vector3(1,0)).x - 0.4f - size;
         float yPosMax = camera.ViewportToWorldPoint(new Vector3(0,1)).y - 1f - size;
 
-        float spawnPosX = UnityEngine.Random.Range(xPos, xPosMax);
-        float spawnPosY = UnityEngine.Random.Range(yPos, yPosMax);
+        float spawnPosX = UnityEngine.Random.Range(xPosMin, xPosMax);
+        float spawnPosY = UnityEngine.Random.Range(yPosMin, yPosMax);
         // z of 1 places new planets at a fixed depth.
         return new Vector3(spawnPosX,spawnPosY,1);
     }

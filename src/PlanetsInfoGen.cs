@@ -14,15 +14,13 @@ public class PlanetsInfoGen : MonoBehaviour
         float yPos;
         float xPos;
         int id = 0;
-        Vector3 tempPos;
         Camera camera = Camera.main;
 
         foreach (var planet in planetsInfo) 
         {
-            tempPos = new Vector3(0,0,0);
             // Each entry is cloned under the parent, then its children are shifted down 1.35 world
             // units per row.
-            var newObject = Instantiate(planet.gameObject,tempPos,Quaternion.identity, parent.transform);
+            var newObject = Instantiate(planet.gameObject,new Vector3(0,0,0),Quaternion.identity, parent.transform);
 
             foreach (Transform item in newObject.transform)
             {   

@@ -14,13 +14,11 @@ public class PlanetsShopGen : MonoBehaviour
         float yPos;
         float xPos;
         int id = 0;
-        Vector3 tempPos;
         Camera camera = Camera.main;
 
         foreach (var planet in planetsShop) 
         {
-            tempPos = new Vector3(0,0,0);
-            var newObject = Instantiate(planet.gameObject,tempPos,Quaternion.identity, parent.transform);
+            var newObject = Instantiate(planet.gameObject,new Vector3(0,0,0),Quaternion.identity, parent.transform);
             foreach (Transform item in newObject.transform)
             {   
                 // Offsets are applied in world units, so each row steps 1.35 world units down the
